@@ -46,7 +46,7 @@ namespace BenowIntegration
             try
             {
 
-                Configuration configuration = ConfigurationManager.OpenMappedMachineConfiguration(new ConfigurationFileMap(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\BenowIntegration.config"));
+                Configuration configuration = ConfigurationManager.OpenMappedMachineConfiguration(new ConfigurationFileMap(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "BenowIntegration.config")));
                 string baseURL = configuration.AppSettings.Settings["alertURL"].Value;
                 if (requestBody.vpa != "DEFAULT")
                 {
