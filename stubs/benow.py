@@ -36,7 +36,7 @@ class Handler(BaseHTTPRequestHandler):
             bills[key] = 'cancelled'
             answer = ('cancelled', 'Transaction cancelled')
         else:
-            answer = ('failure', 'Transaction already ' + bill)
+            answer = ('failure', 'Bill already ' + ('paid' if bill == 'success' else bill))
         data = json.dumps({'status': answer[0], 'message': answer[1]}).encode()
         self.send_response(200)
         self.send_header('Content-Type', 'application/json')
