@@ -121,6 +121,23 @@ public class PerformTransactionTests
     }
 
     [Fact]
+    public void withoutCredentialsOrLicenceNumberNoRequestIsSent()
+    {
+        string bill = pendingBill();
+        Assert.Equal("Benow credentials or licence number not found", (string)perform(json("3", bill).Replace("MEDSHOP", "PHARMA"))["message"]);
+        SQLModel pos = new SQLModel("MEDSHOP");
+        pos.fetchData("update med_shop_mast set msm_default = 2 where msm_default = 1", "base");
+        try
+        {
+            Assert.Equal("Benow credentials or licence number not found", (string)perform(json("4", bill))["message"]);
+        }
+        finally
+        {
+            pos.fetchData("update med_shop_mast set msm_default = 1 where msm_default = 2", "base");
+        }
+    }
+
+    [Fact]
     public void invalidModeAndInputFail()
     {
         JObject result = perform("{TxnMode:'9'}");

@@ -81,7 +81,7 @@ namespace BenowIntegration
         {
             JObject answer = api.postRequest(new JSONFormat(request, requestBody).JSONString(), request, trans_type) as JObject;
             requestBody.status = answer == null ? "failure" : (string)answer["status"];
-            requestBody.message = answer == null ? "No answer from Benow" : (string)answer["message"];
+            requestBody.message = answer == null ? "Benow credentials or licence number not found" : (string)answer["message"];
             result = JObject.FromObject(requestBody);
             if (lblMessage != null)
             {
