@@ -5,25 +5,25 @@ namespace BenowIntegration
 {
     public class JSONFormat
     {
-        public JObject obj1 { get; set; }
-        public JObject obj2 { get; set; }
+        public JObject customer { get; set; }
+        public JObject body { get; set; }
         public JSONFormat(string type, RequestBody requestBody)
         {
-            obj1 = new JObject();
-            obj2 = new JObject();
-            obj1["mobile"] = requestBody.mobileNumber;
-            obj1["name"] = requestBody.custName;
-            obj1["vpa"] = requestBody.vpa;
-            obj2["customer"] = obj1;
-            obj2["billId"] = requestBody.billId;
-            obj2["amount"] = requestBody.amount;
-            obj2["machineName"] = requestBody.machineName;
-            obj2["operatorName"] = requestBody.operatorName;
-            obj2["paymentMethod"] = requestBody.paymentMethod;
+            customer = new JObject();
+            body = new JObject();
+            customer["mobile"] = requestBody.mobileNumber;
+            customer["name"] = requestBody.custName;
+            customer["vpa"] = requestBody.vpa;
+            body["customer"] = customer;
+            body["billId"] = requestBody.billId;
+            body["amount"] = requestBody.amount;
+            body["machineName"] = requestBody.machineName;
+            body["operatorName"] = requestBody.operatorName;
+            body["paymentMethod"] = requestBody.paymentMethod;
         }
         public string JSONString()
         {
-            return obj2.ToString();
+            return body.ToString();
         }
     }
 }
