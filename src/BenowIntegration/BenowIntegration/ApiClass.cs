@@ -26,12 +26,12 @@ namespace BenowIntegration
             {
             }
         }
-        public object postRequest(string requestBody, string apiBaseURL, string trans_type)
+        public object postRequest(string requestBody, string request, string trans_type)
         {
             try
             {
                 requestParam.transType = trans_type;
-                string uri = getURL(apiBaseURL, requestParam);
+                string uri = getURL(request, requestParam);
                 return comm.Post(uri, requestBody);
             }
             catch (Exception ex)
