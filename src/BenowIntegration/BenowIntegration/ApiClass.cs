@@ -91,7 +91,7 @@ namespace BenowIntegration
             sqlmodel = new SQLModel(requestBody.productname);
             requestParam.serviceUserId = sqlmodel.fetchData("select TOP 1 addon_service_user_id from addon_saas_config where addon_prod_code ="+ skucode, "base");
             requestParam.passCode = sqlmodel.fetchData("select TOP 1 addon_passcode from addon_saas_config where addon_prod_code =" + skucode, "base");
-            requestParam.rootOrderNo= sqlmodel.fetchData("select MSM_RAD_LIC_NO from med_shop_mast where msm_default = 1", "base").ToString().Replace("-","");
+            requestParam.rootOrderNo= sqlmodel.fetchData("select MSM_RAD_LIC_NO from med_shop_mast where msm_default = 1", "base").Replace("-","");
             if (requestParam.serviceUserId == "" || requestParam.passCode == "" || requestParam.rootOrderNo == "")
             {
                 requestParam = null;

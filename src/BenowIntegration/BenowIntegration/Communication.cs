@@ -24,7 +24,7 @@ namespace BenowIntegration
                     {
                         using (var reader = new StreamReader(stream))
                         {
-                            response = (JsonConvert.DeserializeObject<Object>(reader.ReadToEnd().ToString()));
+                            response = JsonConvert.DeserializeObject<Object>(reader.ReadToEnd());
                         }
                     }
                 }
@@ -61,7 +61,7 @@ namespace BenowIntegration
                     {
                         using (StreamReader reader = new StreamReader(stream))
                         {
-                            response = (JsonConvert.DeserializeObject<Object>(reader.ReadToEnd().ToString()));
+                            response = JsonConvert.DeserializeObject<Object>(reader.ReadToEnd());
                         }
                     }
                 }
