@@ -46,7 +46,7 @@ namespace BenowIntegration
                     }
             requestBody = new RequestBody(productName, billID, amount, mobNo, name, macName, oprName, modeType);
             sales sale = new sales(requestBody);
-            if (!json.SelectToken("TxnMode").ToString().Equals("3") && !json.SelectToken("TxnMode").ToString().Equals("4"))
+            if (!modeType.Equals("3") && !modeType.Equals("4"))
             {
                         sale.ShowDialog();
                     }
