@@ -63,8 +63,8 @@ namespace BenowIntegration
                     case "check_status":
                         urlParams = "serviceUserId=" + requestParam.serviceUserId + "&passCode=" + requestParam.passCode + "&rootOrderNo="
                         + requestParam.rootOrderNo + "&transactionId=" + request;
-                        string checkStatusAmtURL = configuration.AppSettings.Settings[request].Value;
-                        return baseURL + checkStatusAmtURL + urlParams + "&skewCode=" + skucode;
+                        string checkStatusURL = configuration.AppSettings.Settings[request].Value;
+                        return baseURL + checkStatusURL + urlParams + "&skewCode=" + skucode;
                     case "cancel_transaction":
                         string cancelTransactionURL = configuration.AppSettings.Settings[request].Value;
                         urlParams = "serviceUserId=" + requestParam.serviceUserId + "&passCode=" + requestParam.passCode + "&rootOrderNo="
